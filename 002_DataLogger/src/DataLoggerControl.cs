@@ -1309,6 +1309,22 @@ namespace DataLogger
         }
 
         //
+        // getAxisTitle()                               String eg. Temperature, °C  or while logging  Temperature, °C = 21.37
+        //
+        private string getAxisTitle(int traceNo, bool showLatestValue)
+        {
+            Parameter parameter = fileIO.Lfi.ConvType.YAxesSettings[traceNo].Parameter;
+            if (parameter == null)
+                return string.Empty;
+
+            string title = parameter.Name + parameter.Unit.GetUnitStringWithComma();
+            DynFilteredPointList pl = fileIO.Lfi.PLists[traceNo];
+            if (showLatestValue && pl.UnFilteredCount > 0)
+                title += " = " + pl.UnFilteredY[pl.UnFilteredCount - 1].ToString("G5");
+            return title;
+        }
+
+        //
         // getDefaultGraphTitle()                       String eg. RC400N_384(18768) - 1/1/08 12:35:47
         //      
         private string getDefaultGraphTitle()
@@ -1780,6 +1796,14 @@ namespace DataLogger
                 return;
 
             zoomYAxisTrace(yAxisIndex, e.Y, e.Delta);
+        }
+
+        private string zg1_PointValueHandler(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)
+        {
+            // The tool tip names the trace by its axis title, then the point's time and value.
+            PointPair point = curve[iPt];
+            return curve.GetYAxis(pane).Title.Text + Environment.NewLine + getXAxisTitle() + ": " + point.X.ToString("G6") +
+                Environment.NewLine + "Value: " + point.Y.ToString("G6");
         }
 
         private void zg1_ScrollProgressEvent(ZedGraphControl sender, System.Windows.Forms.ScrollBar scrollBar, ZoomState oldState, ZoomState newState)
