@@ -593,6 +593,7 @@ namespace DataLogger
             private bool hasFirst;
             private uint lastTimeStamp;
             private double rollOverMs;
+            private double firstTimeStampMs;
             public double FirstTimeStampSecs;
 
             public TimeDecoder(double startTimeSecs, ArrayList rollOverSectors)
@@ -606,6 +607,7 @@ namespace DataLogger
                 if (!hasFirst)
                 {
                     hasFirst = true;
+                    firstTimeStampMs = timeStamp;
                     FirstTimeStampSecs = timeStamp / 1000.0;
                 }
                 else if (timeStamp < lastTimeStamp)
@@ -614,7 +616,7 @@ namespace DataLogger
                     rollOverSectors.Add(sectorIndex);
                 }
                 lastTimeStamp = timeStamp;
-                return startTimeSecs + (timeStamp + rollOverMs) / 1000.0 - FirstTimeStampSecs;
+                return startTimeSecs + (timeStamp + rollOverMs - firstTimeStampMs) / 1000.0;
             }
         }
 
