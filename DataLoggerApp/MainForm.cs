@@ -175,6 +175,12 @@ namespace DataLoggerApp
 
         private void MainForm_Shown(object sender, EventArgs e)
         {
+            // Under Mono a child window hidden while its parent loads (the control hides its graph
+            // until there is one to draw) is never mapped again unless it is added anew.
+            Control graph = dataLoggerControl1.Controls[0];
+            dataLoggerControl1.Controls.Remove(graph);
+            dataLoggerControl1.Controls.Add(graph);
+
             // The temporary logging file is named after the adapter, so it is looked for once the
             // adapter is known.
             try
