@@ -103,9 +103,9 @@ namespace DataLogger
                     break;
 
                 case DLActionType.ExportAsLog:
-                    e.Result = sysalixFileIO.ExportAsLog(Convert.ToDouble(((object[])e.Argument)[0]), // interval
-                                                     Convert.ToDouble(((object[])e.Argument)[1]), // duration
-                                                     (string) ((object[]) e.Argument)[2], // startDate
+                    e.Result = sysalixFileIO.ExportAsLog(Convert.ToDouble(((object[])e.Argument)[0]), // xMin
+                                                     Convert.ToDouble(((object[])e.Argument)[1]), // xMax
+                                                     (string) ((object[]) e.Argument)[2], // destFileName
                                                      worker,
                                                      e);
                     break;
