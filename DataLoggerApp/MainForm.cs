@@ -35,11 +35,6 @@ namespace DataLoggerApp
             adapter.TelegramsReceived += adapter_TelegramsReceived;
         }
 
-        public DataLoggerControl DataLoggerControl
-        {
-            get { return dataLoggerControl1; }
-        }
-
         #region Menu
 
         private void newLog()

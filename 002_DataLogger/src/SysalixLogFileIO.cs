@@ -709,22 +709,19 @@ namespace DataLogger
             if (checkCrc && !CheckCrc(buf, 0, ss))
                 throw new FailedCrcCheckException("The configuration header of the log file failed its CRC check.");
 
-            int[] fields = new int[13];
-            for (int i = 0; i < fields.Length; i++)
-                fields[i] = BitConverter.ToInt32(buf, 4 * i);
-            info.FileTypeVersion = fields[0];
-            info.FileGeneratorId = fields[1];
-            info.DataCompressionMethod = fields[2];
-            info.Offset_ConfigData = fields[3];
-            info.Size_ConfigData = fields[4];
-            info.Offset_ParamHeader = fields[5];
-            info.Size_ParamHeader = fields[6];
-            info.Offset_GblParamBlock = fields[7];
-            info.Size_GblParamBlock = fields[8];
-            info.Size_ExtensionBlock = fields[9];
-            info.Offset_ExtensionBlock = fields[10];
-            info.Offset_SysalixData = fields[11];
-            info.Size_SysalixData = fields[12];
+            info.FileTypeVersion = BitConverter.ToInt32(buf, 0);
+            info.FileGeneratorId = BitConverter.ToInt32(buf, 4);
+            info.DataCompressionMethod = BitConverter.ToInt32(buf, 8);
+            info.Offset_ConfigData = BitConverter.ToInt32(buf, 12);
+            info.Size_ConfigData = BitConverter.ToInt32(buf, 16);
+            info.Offset_ParamHeader = BitConverter.ToInt32(buf, 20);
+            info.Size_ParamHeader = BitConverter.ToInt32(buf, 24);
+            info.Offset_GblParamBlock = BitConverter.ToInt32(buf, 28);
+            info.Size_GblParamBlock = BitConverter.ToInt32(buf, 32);
+            info.Size_ExtensionBlock = BitConverter.ToInt32(buf, 36);
+            info.Offset_ExtensionBlock = BitConverter.ToInt32(buf, 40);
+            info.Offset_SysalixData = BitConverter.ToInt32(buf, 44);
+            info.Size_SysalixData = BitConverter.ToInt32(buf, DATA_SIZE_FIELD_OFFSET);
             if (info.Offset_SysalixData > fs.Length || info.Offset_SysalixData % ss != 0)
                 throw new FileFormatException("The data of the log file does not start where its header says.");
 

@@ -17,7 +17,7 @@ namespace DataLogger.Tests
         {
             MainForm form = new MainForm();
             form.Show();
-            DataLoggerControl control = form.DataLoggerControl;
+            DataLoggerControl control = form.Controls.OfType<DataLoggerControl>().Single();
             ToolStripItem[] items = form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).ToArray();
             DoEventsUntil(() => control.ConverterTypes.Count > 0);
 

@@ -19,11 +19,6 @@ namespace Jaldeto.Tests
             queue.Add(() => d(state));
         }
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            d(state);
-        }
-
         /// <summary>
         /// Runs posted work until done() holds, for at most timeoutMs; false on time-out.
         /// </summary>
