@@ -175,6 +175,9 @@ namespace DataLoggerApp
             Control graph = dataLoggerControl1.Controls[0];
             dataLoggerControl1.Controls.Remove(graph);
             dataLoggerControl1.Controls.Add(graph);
+            // Mono sends the mouse wheel to the focused control and does not focus the graph when
+            // it is clicked, so once a dialog has taken the focus the wheel would zoom no more.
+            graph.MouseEnter += delegate { graph.Focus(); };
 
             // The temporary logging file is named after the adapter, so it is looked for once the
             // adapter is known.

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DataLoggerApp;
 using Xunit;
@@ -154,6 +155,35 @@ namespace DataLogger.Tests
             Assert.Equal(3, loaded.GraphPane.XAxis.Scale.Min, 6);
             Assert.Equal(5, loaded.GraphPane.XAxis.Scale.Max, 6);
             Assert.Equal(io.Lfi.GraphPane.Title.Text, loaded.GraphPane.Title.Text);
+        }
+
+        [Fact]
+        public void DragOnTheChart_ZoomsToTheDraggedRange_AndWidensOneNarrowerThan0_3s()
+        {
+            DataLoggerControl control = NewControl();
+            string file = Path.Combine(dir, "zoom.dat");
+            LogFile(control, file, 200);
+            Assert.True(control.LoadData(file));
+            ZedGraphControl zg1 = (ZedGraphControl)typeof(DataLoggerControl).GetField("zg1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            GraphPane pane = zg1.GraphPane;
+            int y = (int)(pane.Chart.Rect.Top + pane.Chart.Rect.Height / 2);
+            Action<string, int> mouse = (name, x) => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(zg1, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+            Action<double, double> drag = (from, to) =>
+            {
+                mouse("OnMouseDown", (int)pane.XAxis.Scale.Transform(from));
+                mouse("OnMouseMove", (int)pane.XAxis.Scale.Transform((from + to) / 2));
+                mouse("OnMouseMove", (int)pane.XAxis.Scale.Transform(to));
+                mouse("OnMouseUp", (int)pane.XAxis.Scale.Transform(to));
+            };
+
+            drag(1.0, 3.0);
+            Assert.Equal(1.0, pane.XAxis.Scale.Min, 1);
+            Assert.Equal(3.0, pane.XAxis.Scale.Max, 1);
+
+            drag(2.0, 2.1);
+            Assert.Equal(0.3, pane.XAxis.Scale.Max - pane.XAxis.Scale.Min, 9);
+            Assert.Equal(2.05, (pane.XAxis.Scale.Min + pane.XAxis.Scale.Max) / 2, 1);
         }
 
         [Fact]
