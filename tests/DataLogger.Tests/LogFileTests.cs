@@ -172,7 +172,6 @@ namespace DataLogger.Tests
             Action<double, double> drag = (from, to) =>
             {
                 mouse("OnMouseDown", (int)pane.XAxis.Scale.Transform(from));
-                mouse("OnMouseMove", (int)pane.XAxis.Scale.Transform((from + to) / 2));
                 mouse("OnMouseMove", (int)pane.XAxis.Scale.Transform(to));
                 mouse("OnMouseUp", (int)pane.XAxis.Scale.Transform(to));
             };
