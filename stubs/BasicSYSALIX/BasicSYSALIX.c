@@ -24,6 +24,7 @@
  *   0x0012  0    "SN-004711"   sensor serial number
  *   0x0020  0    E8 03         set point, writable (up to 32 bytes)
  *   0x0030  0    01 02 03 04   answered first with a 300 ms delay, then with its data
+ *   0x0013  0    2A 00         answered at once, before BGDC_SendAcyclicRequest returns
  *   0x0031  0    -             never answered
  * Any other object: error response, control byte 0x85. Any other control byte: 0x81.
  */
@@ -70,10 +71,12 @@ static AcyclicObject objects[] = {
     { 0x0012, 0, 9, "SN-004711" },
     { 0x0020, 0, 2, { 0xE8, 0x03 } },
     { 0x0030, 0, 4, { 1, 2, 3, 4 } },
+    { 0x0013, 0, 2, { 0x2A, 0x00 } },
 };
 #define OBJECT_COUNT (int)(sizeof(objects) / sizeof(objects[0]))
 #define DELAYED_OBJECT 0x0030
 #define SILENT_OBJECT 0x0031
+#define QUICK_OBJECT 0x0013
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static CallbackSysalixEvent eventCallback;
@@ -324,7 +327,8 @@ static void *acyclicRun(void *arg)
         if (objects[i].objectNo == p->request.objectNo && objects[i].subNo == p->request.subNo)
             o = &objects[i];
 
-    usleep(30000);
+    if (p->request.objectNo != QUICK_OBJECT)
+        usleep(30000);
     if (p->request.objectNo == SILENT_OBJECT) {
         threadDone();
         return NULL;
@@ -369,6 +373,13 @@ int BGDC_SendAcyclicRequest(int index, AcyclicRequest *request, CallbackAcyclic 
     pending[slot].request = *request;
     pending[slot].callback = callback;
     pending[slot].obj = obj;
+    if (request->objectNo == QUICK_OBJECT) {
+        pthread_mutex_lock(&lock);
+        busyThreads++;
+        pthread_mutex_unlock(&lock);
+        acyclicRun((void *)(intptr_t)slot);
+        return SYSALIX_OK;
+    }
     return startThread(acyclicRun, (void *)(intptr_t)slot) == 0 ? SYSALIX_OK : SYSALIX_ERROR_ADAPTER_NOT_READY;
 }
 

@@ -141,8 +141,16 @@ namespace Jaldeto.Tests
             Assert.True(delayed.IsDelayedResponse);
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, readResponse());
 
+            Assert.Equal(AcyclicRequestResult.ResponseOK, request(0x01, 0x13).Result);      // answered before the send returns
+            Assert.Equal(new byte[] { 0x2A, 0 }, readResponse());
+
             adapter.ResponseTimeout = 300;
             Assert.Equal(AcyclicRequestResult.ResponseTimeOut, request(0x01, 0x31).Result);
+
+            // Selected again, the adapter is not ready for use until its firmware has loaded
+            AdapterInfoStruct info = adapter.GetAdapterInfos()[0];
+            adapter.SelectAdapter(0, 0, info.type, info.usbNo);
+            Assert.Equal(AcyclicRequestResult.UsbWriteError, request(0x01, 0x10).Result);
         }
 
         [Fact]

@@ -215,6 +215,10 @@ namespace Jaldeto.BSysalixComs
             if (syncContext == null)
                 syncContext = SynchronizationContext.Current;
 
+            // A close that is still pending is refused before the driver is loaded again.
+            if (isSysalixDrvClosing)
+                throw new UnauthorizedAccessException("The underlying SYSALIX driver is closing");
+
             try
             {
                 SysalixEventCode ret = NativeMethods.BGDC_DriverLoad(1, false, "", callbackSysalixEvent, IntPtr.Zero);
@@ -236,11 +240,6 @@ namespace Jaldeto.BSysalixComs
             {
                 throw new IncompatibleSysalixDrvException();
             }
-
-            // This check comes after the driver load, so a close that is still pending is reported
-            // only after another load has already happened.
-            if (isSysalixDrvClosing)
-                throw new UnauthorizedAccessException("The underlying SYSALIX driver is closing");
 
             isSysalixDrvOpen = true;
             isSysalixDrvClosing = false;
@@ -427,22 +426,29 @@ namespace Jaldeto.BSysalixComs
                 request.dataCount = at.Data.Length;
             }
 
-            // If the adapter is not ready, the call returns silently and raises no completion
-            // event.
+            // If the adapter is not ready, the request cannot be written and completes with
+            // UsbWriteError.
             if (NativeMethods.BGDC_IsAdapterReadyForUse(threadIndex) != 1)
+            {
+                notifyAcyclicRequestCompleted(AcyclicRequestResult.UsbWriteError, false);
                 return;
+            }
 
-            SysalixEventCode retVal = NativeMethods.BGDC_SendAcyclicRequest(threadIndex, ref request, callbackAcyclic, IntPtr.Zero);
-            if (retVal != SysalixEventCode.SYSALIX_OK)
-                throw new InvalidOperationException(retVal.ToString());
-
-            // These flags are set after the send. A response arriving before then is dropped by
-            // onAcyclicResponse and the request ends in a timeout.
+            // These flags are set before the send, so a response that the driver delivers before
+            // the call returns is not dropped by onAcyclicResponse.
             waitingForAcyclicResponse = true;
             isDelayedResponse = false;
 
             acyclicTimoutTimer.Interval = acyclicResponseTimeout;
             acyclicTimoutTimer.Start();
+
+            SysalixEventCode retVal = NativeMethods.BGDC_SendAcyclicRequest(threadIndex, ref request, callbackAcyclic, IntPtr.Zero);
+            if (retVal != SysalixEventCode.SYSALIX_OK)
+            {
+                waitingForAcyclicResponse = false;
+                acyclicTimoutTimer.Stop();
+                throw new InvalidOperationException(retVal.ToString());
+            }
         }
 
         /// <summary>
