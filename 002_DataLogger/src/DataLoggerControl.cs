@@ -234,8 +234,9 @@ namespace DataLogger
             {
                 cgNo = fileIO.GetCgNo(fileName);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
             // A file whose CG number is missing or malformed makes the user pick a converter type;

@@ -185,7 +185,7 @@ namespace DataLogger
             if (buf.Length < EXTN_BLK_XFC300_SECTION_LENGTH)
                 return;
 
-            int dlExtBlkOffset = 0;
+            int dlExtBlkOffset = -1;
             if (offsetFirstTimeStampSecs == float.MinValue)
                 dlExtBlkOffset = findDLExtnBlock(buf, lfi.SectorSize);
 
@@ -196,6 +196,7 @@ namespace DataLogger
                 if (dlExtBlkOffset == -1)
                     return;
             }
+            int dlExtBlkStart = dlExtBlkOffset;
 
             // Set the private data members in preperation for writing it to the file.
             setLocalAxesSettings(lfi);
@@ -275,8 +276,8 @@ namespace DataLogger
             SysalixLogFileIO.WriteValue(buf, byteBuffer, ref dlExtBlkOffset);
 
             // Write the CRC
-            dlExtBlkOffset = 510;
-            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, 0, 510), ref dlExtBlkOffset);
+            dlExtBlkOffset = dlExtBlkStart + 510;
+            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, dlExtBlkStart, 510), ref dlExtBlkOffset);
 
             // Write the block number to the buffer
             SysalixLogFileIO.WriteValue(buf, EXTN_BLK_XFC300_ID, ref dlExtBlkOffset);
@@ -287,9 +288,9 @@ namespace DataLogger
             SysalixLogFileIO.WriteValue(buf, dlExtBlkNo, ref dlExtBlkOffset);
 
             // Write the CRC
-            dlExtBlkOffset = EXTN_BLK_XFC300_SECTION_LENGTH - 2;
-            // Covers bytes 512 to 1021 and is written at bytes 1022 and 1023.
-            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, 512, 510), ref dlExtBlkOffset);
+            dlExtBlkOffset = dlExtBlkStart + EXTN_BLK_XFC300_SECTION_LENGTH - 2;
+            // Covers bytes 512 to 1021 of the block and is written at its bytes 1022 and 1023.
+            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, dlExtBlkStart + 512, 510), ref dlExtBlkOffset);
         }
 
         /// <summary>

@@ -27,6 +27,7 @@ namespace DataLogger
         }
 
         public FailedCrcCheckException(string msg)
+            : base(msg)
         {
             customMessage = msg;
         }

@@ -27,6 +27,7 @@ namespace DataLogger
         }
 
         public FileFormatException(string msg)
+            : base(msg)
         {
             customMessage = msg;
         }

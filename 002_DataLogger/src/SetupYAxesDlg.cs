@@ -212,7 +212,7 @@ namespace DataLogger {
             // Min and max are editable only while the trace is enabled and the combo shows the
             // parameter already saved for this trace.
             textBox_Min.Enabled = textBox_Max.Enabled
-                = tempYAxesSettings[tabControl_Traces.SelectedIndex].Enabled
+                = checkBox_Enabled.Checked
                 && tempYAxesSettings[tabControl_Traces.SelectedIndex].Parameter == (Parameter)comboBox_Parameters.SelectedItem;
         }
 

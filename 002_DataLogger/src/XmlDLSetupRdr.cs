@@ -44,7 +44,8 @@ namespace DataLogger
             // The schema has to sit next to the data file under the fixed name
             // DataLoggerSetup.xsd.
             schemaFilename = Path.Combine(Directory.GetParent(xmlFilename).FullName, "DataLoggerSetup.xsd");
-            Schema = XmlSchema.Read(new StreamReader(schemaFilename), null);
+            using (StreamReader schemaReader = new StreamReader(schemaFilename))
+                Schema = XmlSchema.Read(schemaReader, null);
 
             // open the data file, validate and create the DataLoggerSetup object
             if (!File.Exists(this.DocFileName))

@@ -155,6 +155,14 @@ namespace DataLogger.Tests
             Assert.Equal(3, loaded.GraphPane.XAxis.Scale.Min, 6);
             Assert.Equal(5, loaded.GraphPane.XAxis.Scale.Max, 6);
             Assert.Equal(io.Lfi.GraphPane.Title.Text, loaded.GraphPane.Title.Text);
+
+            // A block with a start time goes into the free sectors after one in use
+            byte[] sectors = new byte[3 * 512];
+            sectors[0] = 1;
+            loaded.ExtnBlock.WriteExtensionBlock(sectors, 2.5, loaded);
+            Assert.Equal(1, sectors[0]);
+            Assert.True(loaded.ExtnBlock.ReadExtensionBlock(sectors, loaded));
+            Assert.Equal(2.5, loaded.StartTimeSecs);
         }
 
         [Fact]
