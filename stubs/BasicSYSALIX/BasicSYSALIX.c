@@ -2,7 +2,7 @@
  * STAND-IN for the native SYSALIX USB adapter driver (libBasicSYSALIX.so), not the real driver.
  * It simulates one USB adapter (USB number 1, hex switch 0, name "SYSALIX-USB1") on a bus with one
  * converter, so that Jaldeto.BSysalixComs.SysalixAdapter and the data logger run without hardware.
- * Codes and struct layouts follow 001_Jaldeto/src/BasicSYSALIX (SysalixEventCode, AcyclicRequest,
+ * Codes and struct layouts follow Jaldeto/BasicSYSALIX (SysalixEventCode, AcyclicRequest,
  * AcyclicResponse, AdapterInfo, SysalixTelegram).
  *
  * Selecting the adapter raises FIRMWARE_LOADING, READY_FOR_USE, SYSALIX_CONNECT and ADAPTER_LOGIN
