@@ -149,8 +149,7 @@ namespace DataLogger
                 {
                     string s = "Unsupported Converter Electronics.  CG number: " + Encoding.UTF8.GetString(cgNo) + " unrecognised." + Environment.NewLine;
                     s += "The following Converter Electronics are supported: " + Environment.NewLine;
-                    string[] supportedTypes = getSupportedConverterTypes();
-                    foreach (string converter in supportedTypes)
+                    foreach (string converter in getSupportedConverterTypes())
                         s += "\t" + converter + Environment.NewLine;
                     MessageBox.Show(s, MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return DLErrorCode.UnsupportedConverterElectronics;
@@ -243,10 +242,6 @@ namespace DataLogger
             // the rest of the CG number is left as zeros.
             if (!isCgValid(cgNo))
             {
-                string[] converters = new string[convTypeList.Count];
-                for (int i = 0; i < convTypeList.Count; i++)
-                    converters[i] = convTypeList[i].ConverterName + " (CG" + Encoding.UTF8.GetString(convTypeList[i].CgNoDigits3And4) + ")";
-
                 SelectConverterTypeForm form = new SelectConverterTypeForm(getSupportedConverterTypes());
 
                 if (form.ShowDialog() == DialogResult.OK)
@@ -290,8 +285,6 @@ namespace DataLogger
         public void ExportAsCsv()
         {
             Scale scale = zg1.GraphPane.XAxis.Scale;
-            double minVal = scale.Min;
-            double maxVal = scale.Max;
 
             // Export is refused unless a file is loaded and the view overlaps the data range.
             if (scale.Min > fileIO.Lfi.StopTime || scale.Max < fileIO.Lfi.StartTime || dlState != DataLoggerState.FileLoaded)
@@ -400,7 +393,6 @@ namespace DataLogger
 
         public void GoToTimeX()
         {
-            double factor = fileIO.Lfi.XTimeUnits.SelectedUnit.Factor;
             Scale scale = zg1.GraphPane.XAxis.Scale;
             double minVal = scale.Min;
             double maxVal = scale.Max;
@@ -1141,7 +1133,7 @@ namespace DataLogger
                 curve.YAxisIndex = getYAxisIndexForTrace(i);
                 // Traces 0 and 1 use YAxisList, traces 2 and 3 use Y2AxisList; the YAxisIndex
                 // above is taken within that list.
-                curve.IsY2Axis = (i >= 2) ? true : false;
+                curve.IsY2Axis = i >= 2;
             }
 
             toolStripMenuItem_AutoScale = new System.Windows.Forms.ToolStripMenuItem();
@@ -1780,9 +1772,6 @@ namespace DataLogger
                 if (scale.Max > fileIO.Lfi.StopTime)
                     scale.Max = fileIO.Lfi.StopTime;
             }
-
-            double[] origYMins = new double[MAX_TRACES];
-            double[] origYMaxs = new double[MAX_TRACES];
 
             setDataBounds(false);
             zg1.Invalidate();

@@ -68,17 +68,12 @@ namespace DataLogger
             radioButton_PaddingOn.Checked = expSettings.DataPaddingOn;
 
             // set list of parameters
-            CheckedListBox.ObjectCollection lstItems = checkedListBox_Parameters.Items;
-            {
-                // to add & display original params
-                object[] origParams = origParamList.ToArray();
-                // The items are the Parameter objects themselves, not their names, so the OK
-                // handler can cast the checked items back to Parameter.
-                lstItems.AddRange(origParams);
+            // The items are the Parameter objects themselves, not their names, so the OK
+            // handler can cast the checked items back to Parameter.
+            checkedListBox_Parameters.Items.AddRange(origParamList.ToArray());
 
-                // to set params checked for display
-                setParamsChecked();
-            }
+            // to set params checked for display
+            setParamsChecked();
         }
 
         /// <summary>

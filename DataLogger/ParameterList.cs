@@ -18,7 +18,7 @@ namespace DataLogger
         {
             foreach (Parameter p in pList2)
             {
-                this.Add((Parameter)((ICloneable)(p)).Clone());
+                this.Add((Parameter)((ICloneable)p).Clone());
             }
         }
 

@@ -55,11 +55,7 @@ namespace DataLogger
                fileIO.SetRTFilePos(savedFilePos);
                paused = false;
                while (dataSectorsQueue.Count > 0)
-               {
-                   byte[] dsBuf = dataSectorsQueue.Dequeue();
-                   fileIO.AddRtDataSector(dsBuf);
-                   dsBuf = null;
-               }
+                   fileIO.AddRtDataSector(dataSectorsQueue.Dequeue());
             },null);
         }
     }

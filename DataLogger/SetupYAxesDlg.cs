@@ -183,10 +183,10 @@ namespace DataLogger {
             tempYAxesSettings[tabIndex].Enabled = checkBox_Enabled.Checked;
             tempYAxesSettings[tabIndex].Parameter = (Parameter)comboBox_Parameters.SelectedItem;
             tempYAxesSettings[tabIndex].LineDashStyle = (DashStyle)lineTypes.GetValue(comboBox_DashStyle.SelectedIndex);
-            tempYAxesSettings[tabIndex].LineWidth = (float)(float)numericUpDown_LineWidth.Value;
+            tempYAxesSettings[tabIndex].LineWidth = (float)numericUpDown_LineWidth.Value;
             tempYAxesSettings[tabIndex].LineColour = colorDialog1.Color;
             tempYAxesSettings[tabIndex].SymbolType = (SymbolType)symbolTypes.GetValue(comboBox_SymbolType.SelectedIndex);
-            tempYAxesSettings[tabIndex].SymbolSize = (float)(float)numericUpDown_SymbolSize.Value;
+            tempYAxesSettings[tabIndex].SymbolSize = (float)numericUpDown_SymbolSize.Value;
             return true;
         }
 

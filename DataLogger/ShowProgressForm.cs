@@ -226,7 +226,6 @@ namespace DataLogger
             if (disposing && (components != null)) components.Dispose();
             base.Dispose(disposing);
             this.backgroundWorker1.Dispose();
-            if (backgroundWorker1 == null) backgroundWorker1 = null;
         }
     }
 }

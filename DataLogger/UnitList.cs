@@ -68,7 +68,7 @@ namespace DataLogger
             {
                 return this.Find(delegate(Unit u) { return u.Id == id; });
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 return null;
             }
@@ -81,7 +81,7 @@ namespace DataLogger
             {
                 return this.Find(delegate(Unit u) { return u.Name == name; });
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 return null;
             }

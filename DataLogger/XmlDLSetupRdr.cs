@@ -63,11 +63,9 @@ namespace DataLogger
                 // descend down into the tree
                 XmlElement root = Doc.DocumentElement;
                 XmlElement ug = (XmlElement)root["unitGroupList"];
-                int unitListsCount = ug.ChildNodes.Count;
-
                 // ChildNodes also counts whitespace and comment nodes, so the lists can be cleared
                 // even when no elements follow.
-                if (unitListsCount > 0)
+                if (ug.ChildNodes.Count > 0)
                 {
                     this.unitLists.Clear();
                 }
@@ -101,9 +99,7 @@ namespace DataLogger
                 ConverterType converterType;
 
                 XmlElement ct = (XmlElement)root["converterTypeList"];
-                int converterTypeCount = ct.ChildNodes.Count;
-
-                if (converterTypeCount > 0)
+                if (ct.ChildNodes.Count > 0)
                 {
                     this.converterTypes.Clear();
                 }
@@ -222,9 +218,9 @@ namespace DataLogger
                                 yAxesSettings[iAxis].LineDashStyle = (DashStyle)Enum.Parse(typeof(DashStyle), yAxisNode["dashStyle"].InnerText);
                                 // Line width and symbol size are parsed as whole non-negative
                                 // numbers before being turned into float.
-                                yAxesSettings[iAxis].LineWidth = (float)UInt32.Parse(yAxisNode["lineWidth"].InnerText);
+                                yAxesSettings[iAxis].LineWidth = UInt32.Parse(yAxisNode["lineWidth"].InnerText);
                                 yAxesSettings[iAxis].SymbolType = (ZedGraph.SymbolType)Enum.Parse(typeof(ZedGraph.SymbolType), yAxisNode["symbolType"].InnerText);
-                                yAxesSettings[iAxis].SymbolSize = (float)UInt32.Parse(yAxisNode["symbolSize"].InnerText);
+                                yAxesSettings[iAxis].SymbolSize = UInt32.Parse(yAxisNode["symbolSize"].InnerText);
 
                                 iAxis++;
                             }
