@@ -8,7 +8,7 @@ namespace DataLogger
        /// <summary>
        /// Four axes, each null until YAxesSettings is assigned.
        /// </summary>
-       private YAxisSettings[] yAxesSettings = new YAxisSettings[4];
+       private YAxisSettings[] yAxesSettings = new YAxisSettings[DataLoggerControl.MAX_TRACES];
 
         /// <summary>
         /// The arrays and the list are stored by reference, so later changes by the caller show

@@ -1470,7 +1470,7 @@ namespace DataLogger
             // Four curves are added in setupZedGraph; resize and scroll events can fire before
             // that, and every loop below indexes CurveList[0..3], so bail out until all four
             // exist.
-            if (zg1.GraphPane.CurveList.Count < 4)      // Create curve before initialising the graph pane
+            if (zg1.GraphPane.CurveList.Count < MAX_TRACES)      // Create curve before initialising the graph pane
                 return;
 
             bool showSymbols = true;

@@ -21,11 +21,11 @@ namespace DataLogger
         public const int GRAPH_TITLE_SIZE = 120;
         /// <summary>
         /// Passed as the first time stamp offset to mean "reuse the existing block and keep its
-        /// stored start time", compared against float.MinValue in WriteExtensionBlock.
+        /// stored start time" in WriteExtensionBlock.
         /// </summary>
         public const float INVALID_TIME_OFFSET = float.MinValue;
 
-        private YAxisSettings[] YAxesSettings = new YAxisSettings[4];
+        private YAxisSettings[] YAxesSettings = new YAxisSettings[DataLoggerControl.MAX_TRACES];
 
         public int ExtensionBlockVersion;
         public int SelectedXTimeUnitId;
@@ -51,7 +51,7 @@ namespace DataLogger
             if (!SysalixLogFileIO.CheckCrc(buf, dlExtBlkOffset, lfi.SectorSize))
                 return false;
 
-            // Increment the offset pointer past the CRC
+            // Increment the offset pointer past the block and section numbers
             dlExtBlkOffset += 4;
 
             ExtensionBlockVersion = BitConverter.ToInt32(buf, dlExtBlkOffset);
@@ -90,20 +90,20 @@ namespace DataLogger
 
                     // Entries are created once and then overwritten in place, so objects returned
                     // earlier by GetYAxisSettings see the new values.
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         if (YAxesSettings[i] == null)
                             YAxesSettings[i] = new YAxisSettings();
                     }
 
                     // Each enabled flag takes one byte, unlike the four-byte fields that follow.
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].Enabled = BitConverter.ToBoolean(buf, dlExtBlkOffset);
                         dlExtBlkOffset++;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         Parameter param = lfi.ConvType.ParamList.GetParameterById(BitConverter.ToInt32(buf, dlExtBlkOffset));
 
@@ -117,43 +117,43 @@ namespace DataLogger
                         dlExtBlkOffset += 4;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].YAxisMin = BitConverter.ToDouble(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 8;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].YAxisMax = BitConverter.ToDouble(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 8;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].SymbolType = (ZedGraph.SymbolType)BitConverter.ToInt32(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 4;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].SymbolSize = BitConverter.ToSingle(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 4;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].LineColour = System.Drawing.Color.FromArgb(BitConverter.ToInt32(buf, dlExtBlkOffset));
                         dlExtBlkOffset += 4;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].LineWidth = BitConverter.ToSingle(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 4;
                     }
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                     {
                         YAxesSettings[i].LineDashStyle = (DashStyle)BitConverter.ToInt32(buf, dlExtBlkOffset);
                         dlExtBlkOffset += 4;
@@ -186,7 +186,7 @@ namespace DataLogger
                 return;
 
             int dlExtBlkOffset = -1;
-            if (offsetFirstTimeStampSecs == float.MinValue)
+            if (offsetFirstTimeStampSecs == INVALID_TIME_OFFSET)
                 dlExtBlkOffset = findDLExtnBlock(buf, lfi.SectorSize);
 
             if (dlExtBlkOffset == -1)
@@ -202,7 +202,7 @@ namespace DataLogger
             setLocalAxesSettings(lfi);
             ushort dlExtBlkNo = 1;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 YAxesSettings[i] = lfi.ConvType.YAxesSettings[i].Clone();
 
             // Write the block number to the buffer
@@ -226,7 +226,7 @@ namespace DataLogger
             }
 
             // With the sentinel the stored start time is left as it was in the reused block.
-            if (offsetFirstTimeStampSecs == float.MinValue)
+            if (offsetFirstTimeStampSecs == INVALID_TIME_OFFSET)
                 dlExtBlkOffset += 8;
             else
                 SysalixLogFileIO.WriteValue(buf, offsetFirstTimeStampSecs, ref dlExtBlkOffset);
@@ -234,33 +234,33 @@ namespace DataLogger
             SysalixLogFileIO.WriteValue(buf, lfi.ConvertXTimeToSecs(lfi.GraphPane.XAxis.Scale.Min), ref dlExtBlkOffset);
             SysalixLogFileIO.WriteValue(buf, lfi.ConvertXTimeToSecs(lfi.GraphPane.XAxis.Scale.Max), ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, Convert.ToByte(YAxesSettings[i].Enabled), ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, YAxesSettings[i].Parameter.Id, ref dlExtBlkOffset);
 
             // Y limits are saved in standard units so they read back correctly whatever unit is
             // later selected.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.ConvertToStdUnits(lfi.GraphPane.CurveList[i].GetYAxis(lfi.GraphPane).Scale.Min, YAxesSettings[i].Parameter.Unit), ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.ConvertToStdUnits(lfi.GraphPane.CurveList[i].GetYAxis(lfi.GraphPane).Scale.Max, YAxesSettings[i].Parameter.Unit), ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, (int)YAxesSettings[i].SymbolType, ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, YAxesSettings[i].SymbolSize, ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, YAxesSettings[i].LineColour.ToArgb(), ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, YAxesSettings[i].LineWidth, ref dlExtBlkOffset);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 SysalixLogFileIO.WriteValue(buf, (int)YAxesSettings[i].LineDashStyle, ref dlExtBlkOffset);
 
             byte[] byteBuffer = new byte[GRAPH_TITLE_SIZE * 2];
@@ -290,7 +290,7 @@ namespace DataLogger
             // Write the CRC
             dlExtBlkOffset = dlExtBlkStart + EXTN_BLK_XFC300_SECTION_LENGTH - 2;
             // Covers bytes 512 to 1021 of the block and is written at its bytes 1022 and 1023.
-            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, dlExtBlkStart + 512, 510), ref dlExtBlkOffset);
+            SysalixLogFileIO.WriteValue(buf, SysalixLogFileIO.CalcCRC(buf, dlExtBlkStart + lfi.SectorSize, 510), ref dlExtBlkOffset);
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace DataLogger
         /// </summary>
         public YAxisSettings GetYAxisSettings(int paramId)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
             {
                 if (YAxesSettings[i] != null && YAxesSettings[i].Parameter != null && YAxesSettings[i].Parameter.Id == paramId)
                     return YAxesSettings[i];
@@ -323,7 +323,7 @@ namespace DataLogger
             logFileInfo.GraphPane.XAxis.Scale.Min = logFileInfo.ConvertXTimeFromSecs(XMinSecs);
             logFileInfo.GraphPane.XAxis.Scale.Max = logFileInfo.ConvertXTimeFromSecs(XMaxSecs);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
             {
                 YAxesSettings[i].YAxisMin = SysalixLogFileIO.ConvertFromStdUnits(YAxesSettings[i].YAxisMin, YAxesSettings[i].Parameter.Unit);
                 YAxesSettings[i].YAxisMax = SysalixLogFileIO.ConvertFromStdUnits(YAxesSettings[i].YAxisMax, YAxesSettings[i].Parameter.Unit);
@@ -348,7 +348,7 @@ namespace DataLogger
             XMinSecs = logFileInfo.ConvertXTimeToSecs(logFileInfo.GraphPane.XAxis.Scale.Min);
             XMaxSecs = logFileInfo.ConvertXTimeToSecs(logFileInfo.GraphPane.XAxis.Scale.Max);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 YAxesSettings[i] = logFileInfo.ConvType.YAxesSettings[i].Clone();
 
             GraphTitle = logFileInfo.GraphPane.Title.Text;

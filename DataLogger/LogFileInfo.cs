@@ -76,11 +76,11 @@ namespace DataLogger
         public  UnitList XTimeUnits; 
 
         //To store Max and Min Values for scaling the Y axis
-        public  double[] MaxValues = new double[4];
-        public  double[] MinValues = new double[4]; 
+        public  double[] MaxValues = new double[DataLoggerControl.MAX_TRACES];
+        public  double[] MinValues = new double[DataLoggerControl.MAX_TRACES]; 
         
         //SectorSize 
-        public int SectorSize= 512;
+        public int SectorSize = DataLoggerControl.SECTOR_SIZE;
         
         //Used for RT logging
         public string FileName = string.Empty;

@@ -10,7 +10,7 @@ namespace DataLogger {
     public class SetupYAxesDlg : Form {
         # region private declarations
 
-        YAxisSettings[] tempYAxesSettings = new YAxisSettings[4];
+        YAxisSettings[] tempYAxesSettings = new YAxisSettings[DataLoggerControl.MAX_TRACES];
         YAxisSettings[] origYAxesSettings;
 
         private System.ComponentModel.IContainer components;
@@ -43,8 +43,8 @@ namespace DataLogger {
         private Panel panel_Colour;
         private Panel panel1;
         private Panel panel_Border;
-        private string[] yMins = new string[4];
-        private string[] yMaxs = new string[4];
+        private string[] yMins = new string[DataLoggerControl.MAX_TRACES];
+        private string[] yMaxs = new string[DataLoggerControl.MAX_TRACES];
         private Array lineTypes;
         private Array symbolTypes;
 
@@ -61,7 +61,7 @@ namespace DataLogger {
             this.origYAxesSettings = origYAxesSettings;
             // Edits go to clones, so Cancel leaves the caller's array untouched until OK copies
             // them back.
-            for (int i = 0; i < 4; i++) tempYAxesSettings[i] = origYAxesSettings[i].Clone();
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++) tempYAxesSettings[i] = origYAxesSettings[i].Clone();
             // parameter combobox
             comboBox_Parameters.DataSource = paramList;
             // line type combobox
@@ -93,7 +93,7 @@ namespace DataLogger {
         /// ensuring that no displayed Y Axis maximums or minimums are the same
         /// </summary>
         private void setYMinsMaxs() {
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++) {
                 string minStr, maxStr;
                 int precision = 6;
                 do {

@@ -169,7 +169,7 @@ namespace DataLogger
                         converterType = new ConverterType(converterTypeName, converterTypeCg, parameters);
 
                         // add y axes
-                        YAxisSettings[] yAxesSettings = new YAxisSettings[4];
+                        YAxisSettings[] yAxesSettings = new YAxisSettings[DataLoggerControl.MAX_TRACES];
                         int iAxis = 0;
                         foreach (XmlNode yAxisNode in converterTypeNode["yAxes"].ChildNodes)
                         {
