@@ -675,15 +675,15 @@ namespace DataLogger
             {
                 // Three dirty rects: the strip of new data, and the left and right margins holding
                 // the Y axis titles that getAxisTitle refreshed.
-                int beforeMaxOld = (int)scale.Transform(minNewValue);
-                int beforeMinNew = (int)scale.Transform(fileIO.Lfi.StopTime);
+                int newDataLeft = (int)scale.Transform(minNewValue);
+                int newDataRight = (int)scale.Transform(fileIO.Lfi.StopTime);
                 RectangleF rect = zg1.GraphPane.Rect;
-                zg1.Invalidate(new Rectangle(beforeMaxOld, (int)rect.Top, beforeMinNew - beforeMaxOld, (int)rect.Height));
+                zg1.Invalidate(new Rectangle(newDataLeft, (int)rect.Top, newDataRight - newDataLeft, (int)rect.Height));
 
-                int beforeMin = (int)scale.Transform(scale.Min);
-                int beforeMax = (int)scale.Transform(scale.Max);
-                zg1.Invalidate(new Rectangle((int)rect.Left, (int)rect.Top, beforeMin, (int)rect.Height));
-                zg1.Invalidate(new Rectangle(beforeMax, (int)rect.Top, (int)rect.Right - beforeMax, (int)rect.Height));
+                int chartLeft = (int)scale.Transform(scale.Min);
+                int chartRight = (int)scale.Transform(scale.Max);
+                zg1.Invalidate(new Rectangle((int)rect.Left, (int)rect.Top, chartLeft, (int)rect.Height));
+                zg1.Invalidate(new Rectangle(chartRight, (int)rect.Top, (int)rect.Right - chartRight, (int)rect.Height));
             }
         }
 
@@ -1530,13 +1530,13 @@ namespace DataLogger
                 DynFilteredPointList pointList = zg1.GraphPane.CurveList[i].Points as DynFilteredPointList;
                 if (pointList != null)
                 {
-                    int sisze = pointList.Count;
-                    if (sisze > 0)
+                    int count = pointList.Count;
+                    if (count > 0)
                     {
                         if (pointList[0].X < min)
                             min = pointList[0].X;
-                        if (pointList[sisze - 1].X > max)
-                            max = pointList[sisze - 1].X;
+                        if (pointList[count - 1].X > max)
+                            max = pointList[count - 1].X;
                     }
                 }
             }
@@ -1746,9 +1746,9 @@ namespace DataLogger
             // clamping below.
             if (scale.Max - scale.Min < MinZoomWidth)
             {
-                double tmp = (scale.Max + scale.Min) / 2;
-                scale.Min = tmp - MinZoomWidth / 2;
-                scale.Max = tmp + MinZoomWidth / 2;
+                double centre = (scale.Max + scale.Min) / 2;
+                scale.Min = centre - MinZoomWidth / 2;
+                scale.Max = centre + MinZoomWidth / 2;
                 return;
             }
 
@@ -1781,11 +1781,11 @@ namespace DataLogger
         {
             // delta value:  120 = scroll up 1/2 screen		500 = scroll up full screen
             //              -120 = scroll down 1/2 screen	   -500 = scroll down full screen
-            int yAxisIndex = getTraceFromCoordinates(e.Location);
-            if (yAxisIndex == -1)
+            int traceNo = getTraceFromCoordinates(e.Location);
+            if (traceNo == -1)
                 return;
 
-            zoomYAxisTrace(yAxisIndex, e.Y, e.Delta);
+            zoomYAxisTrace(traceNo, e.Y, e.Delta);
         }
 
         private string zg1_PointValueHandler(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)

@@ -200,7 +200,7 @@ namespace DataLogger
 
             // Set the private data members in preperation for writing it to the file.
             setLocalAxesSettings(lfi);
-            ushort dlExtBlkNo = 1;
+            ushort dlExtBlkSectionNo = 1;
 
             for (int i = 0; i < DataLoggerControl.MAX_TRACES; i++)
                 YAxesSettings[i] = lfi.ConvType.YAxesSettings[i].Clone();
@@ -209,7 +209,7 @@ namespace DataLogger
             SysalixLogFileIO.WriteValue(buf, EXTN_BLK_XFC300_ID, ref dlExtBlkOffset);
 
             // Write the section number to the buffer
-            SysalixLogFileIO.WriteValue(buf, dlExtBlkNo, ref dlExtBlkOffset);
+            SysalixLogFileIO.WriteValue(buf, dlExtBlkSectionNo, ref dlExtBlkOffset);
 
             // Write the extension block version
             SysalixLogFileIO.WriteValue(buf, CURRENT_EXTN_BLOCK_VERSION_NO, ref dlExtBlkOffset);
@@ -282,10 +282,10 @@ namespace DataLogger
             // Write the block number to the buffer
             SysalixLogFileIO.WriteValue(buf, EXTN_BLK_XFC300_ID, ref dlExtBlkOffset);
             // The second sector carries section number 2 and only its header and CRC.
-            dlExtBlkNo++;
+            dlExtBlkSectionNo++;
 
             // Write the section number to the buffer
-            SysalixLogFileIO.WriteValue(buf, dlExtBlkNo, ref dlExtBlkOffset);
+            SysalixLogFileIO.WriteValue(buf, dlExtBlkSectionNo, ref dlExtBlkOffset);
 
             // Write the CRC
             dlExtBlkOffset = dlExtBlkStart + EXTN_BLK_XFC300_SECTION_LENGTH - 2;

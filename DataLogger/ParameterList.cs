@@ -14,9 +14,9 @@ namespace DataLogger
         /// Deep copy: each element is cloned through its own ICloneable, so every element type must
         /// implement it.
         /// </summary>
-        public ParameterList(ParameterList pList2)
+        public ParameterList(ParameterList source)
         {
-            foreach (Parameter p in pList2)
+            foreach (Parameter p in source)
             {
                 this.Add((Parameter)((ICloneable)p).Clone());
             }

@@ -34,7 +34,7 @@ namespace DataLogger
             }
         }
 
-        // ***** XmlIoFile overrides *****
+        // ***** XmlFileIO overrides *****
         public override void ReadXml(String xmlFilename)
         {
             this.DocFileName = xmlFilename;

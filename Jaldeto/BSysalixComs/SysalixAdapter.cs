@@ -23,7 +23,7 @@ namespace Jaldeto.BSysalixComs
         /// selection is reported as AdapterMissing.
         /// </summary>
         Timer selectAdapterTimer = new Timer(15000);
-        Timer acyclicTimoutTimer = new Timer();
+        Timer acyclicTimeoutTimer = new Timer();
         AutoResetEvent resetEvent = new AutoResetEvent(false);
 
         string bSysalixVersion;
@@ -201,8 +201,8 @@ namespace Jaldeto.BSysalixComs
             callbackMonitor = onMonitor;
             callbackAcyclic = onAcyclicResponse;
 
-            acyclicTimoutTimer.AutoReset = false;
-            acyclicTimoutTimer.Elapsed += acyclicTimoutTimer_Elapsed;
+            acyclicTimeoutTimer.AutoReset = false;
+            acyclicTimeoutTimer.Elapsed += acyclicTimeoutTimer_Elapsed;
 
             selectAdapterTimer.AutoReset = false;
             selectAdapterTimer.Elapsed += selectAdapterTimer_Elapsed;
@@ -247,9 +247,9 @@ namespace Jaldeto.BSysalixComs
             // The seven characters set the buffer length the native call writes into. The content
             // is overwritten.
             StringBuilder tempStr = new StringBuilder("1234567"); //set length
-            SysalixEventCode ret1 = NativeMethods.BGDC_BasicSYSALIXVersion(tempStr);
-            if (ret1 != SysalixEventCode.SYSALIX_OK)
-                throw new ArgumentException("Failed to read SYSALIX version. " + ret1.ToString());
+            SysalixEventCode versionResult = NativeMethods.BGDC_BasicSYSALIXVersion(tempStr);
+            if (versionResult != SysalixEventCode.SYSALIX_OK)
+                throw new ArgumentException("Failed to read SYSALIX version. " + versionResult.ToString());
 
             bSysalixVersion = tempStr.ToString();
         }
@@ -294,7 +294,7 @@ namespace Jaldeto.BSysalixComs
             waitingForAcyclicResponse = false;
             selectingAdapter = false;
 
-            acyclicTimoutTimer.Stop();
+            acyclicTimeoutTimer.Stop();
             selectAdapterTimer.Stop();
 
             if (isUsbConnected)
@@ -439,14 +439,14 @@ namespace Jaldeto.BSysalixComs
             waitingForAcyclicResponse = true;
             isDelayedResponse = false;
 
-            acyclicTimoutTimer.Interval = acyclicResponseTimeout;
-            acyclicTimoutTimer.Start();
+            acyclicTimeoutTimer.Interval = acyclicResponseTimeout;
+            acyclicTimeoutTimer.Start();
 
             SysalixEventCode retVal = NativeMethods.BGDC_SendAcyclicRequest(threadIndex, ref request, callbackAcyclic, IntPtr.Zero);
             if (retVal != SysalixEventCode.SYSALIX_OK)
             {
                 waitingForAcyclicResponse = false;
-                acyclicTimoutTimer.Stop();
+                acyclicTimeoutTimer.Stop();
                 throw new InvalidOperationException(retVal.ToString());
             }
         }
@@ -486,12 +486,12 @@ namespace Jaldeto.BSysalixComs
             DriverStatus stat = new DriverStatus();
             NativeMethods.BGDC_DriverStatus(threadIndex, ref stat);
 
-            bool tempToken = (stat.token == 2);
-            if (acceptsToken && !tempToken)
+            bool isTokenEnabled = (stat.token == 2);
+            if (acceptsToken && !isTokenEnabled)
             {
                 NativeMethods.BGDC_SetToken(threadIndex, 2, 3);
             }
-            else if (!acceptsToken && tempToken)
+            else if (!acceptsToken && isTokenEnabled)
             {
                 NativeMethods.BGDC_SetToken(threadIndex, 31, 31);
             }
@@ -512,7 +512,7 @@ namespace Jaldeto.BSysalixComs
             }, null);
         }
 
-        void acyclicTimoutTimer_Elapsed(object sender, ElapsedEventArgs e)
+        void acyclicTimeoutTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             syncContext.Post(delegate
             {
@@ -730,7 +730,7 @@ namespace Jaldeto.BSysalixComs
                 return;
 
             waitingForAcyclicResponse = false;
-            acyclicTimoutTimer.Stop();
+            acyclicTimeoutTimer.Stop();
 
             // The ref struct is copied into a local because the native buffer may not outlive the
             // callback.
@@ -770,8 +770,8 @@ namespace Jaldeto.BSysalixComs
                     waitingForAcyclicResponse = true;
                     isDelayedResponse = true;
 
-                    acyclicTimoutTimer.Interval = acyclicResponseTimeout + lastAcyclicResponse.delay;
-                    acyclicTimoutTimer.Start();
+                    acyclicTimeoutTimer.Interval = acyclicResponseTimeout + lastAcyclicResponse.delay;
+                    acyclicTimeoutTimer.Start();
                 }
                 else
                     notifyAcyclicRequestCompleted(tempResult, isDelayedResponse);
