@@ -12,7 +12,7 @@ namespace DataLogger
     public class EnumPresenter
     {
         // To present enum with spaces
-        public static string GetDescriptionOf(System.Enum enumType)
+        public static string GetDescriptionOf(System.Enum enumValue)
         {
             // balanced side text
             // return input camel-case with space
@@ -21,11 +21,11 @@ namespace DataLogger
             // "\B[A-Z]" matches an upper-case letter that is not at the start of a word, so
             // "BalancedSideText" becomes "Balanced Side Text".
             Regex rgx = new Regex("\\B[A-Z]", RegexOptions.Compiled);
-            balanced.Append(rgx.Replace(enumType.ToString(), " $&"));
+            balanced.Append(rgx.Replace(enumValue.ToString(), " $&"));
 
             // A value that is not a single named member, such as combined flags, gives a name that
             // GetMember cannot match, so only the spaced text is returned.
-            MemberInfo[] memberInfo = enumType.GetType().GetMember(enumType.ToString());
+            MemberInfo[] memberInfo = enumValue.GetType().GetMember(enumValue.ToString());
 
             if (memberInfo != null && memberInfo.Length == 1)
             {

@@ -1,9 +1,5 @@
 using System;
 using System.Drawing.Drawing2D;
-using Microsoft.Win32;
-using System.Security.AccessControl;
-using System.Security.Principal;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace DataLogger

@@ -11,7 +11,7 @@ namespace Jaldeto.BasicSYSALIX
         public int usbNo;
         public int hexPort;
         public AdapterInterface type;
-				[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 13)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 13)]
         public string usbName;
     }
 }
